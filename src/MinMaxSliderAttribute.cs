@@ -1,0 +1,14 @@
+using UnityEngine;
+
+// Specifies that a value should have a minimum and maximum float value
+public class MinMaxSliderAttribute : PropertyAttribute
+{
+    public readonly float max;
+    public readonly float min;
+
+    public MinMaxSliderAttribute(float min, float max)
+    {
+        this.min = min;
+        this.max = max;
+    }
+}

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+enum SelectingState { INITIAL, SIZING, RAYCASTING, DRAGGING, RELEASING };
