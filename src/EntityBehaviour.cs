@@ -61,7 +61,7 @@ public class EntityBehaviour : MonoBehaviour
         if (DyingSound.Length > 0)
         {
             mAudioSource.playOnAwake = false;
-            mAudioSource.clip = DyingSound[UnityEngine.Random.Range(0, DyingSound.Length - 1)];
+            mAudioSource.clip = DyingSound[UnityEngine.Random.Range(0, DyingSound.Length)];
             mAudioSource.Play();
         }
 
@@ -154,8 +154,8 @@ public class EntityBehaviour : MonoBehaviour
         {
             mAudioSource.time = UnityEngine.Random.Range(0f, 0.5f);
             mAudioSource.pitch = UnityEngine.Random.Range(0.95f, 1.05f);
-            if(Walking.Length-1 > 0)
-                mAudioSource.clip = Walking[UnityEngine.Random.Range(0, Walking.Length - 1)];
+            if(Walking.Length > 0)
+                mAudioSource.clip = Walking[UnityEngine.Random.Range(0, Walking.Length)];
             mAudioSource.Play();
         }
         else if(!IsWalking && mAudioSource.isPlaying)

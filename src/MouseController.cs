@@ -90,6 +90,7 @@ public class MouseController: MonoBehaviour
         {
             if(SelectingState == SelectingState.DRAGGING)
             {
+                SelectingState = SelectingState.RELEASING;
                 Release();
             }
             return;

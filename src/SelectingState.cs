@@ -1,3 +1,0 @@
-using UnityEngine;
-
-enum SelectingState { INITIAL, SIZING, RAYCASTING, DRAGGING, RELEASING };
