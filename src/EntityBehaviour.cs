@@ -16,6 +16,8 @@ public class EntityBehaviour : MonoBehaviour
 
     private bool PreviewSelected;
 
+    private Coroutine mColorRoutine;
+
     private Vector3 mOffset;
 
     private float mPercentSpeed;
@@ -188,6 +190,7 @@ public class EntityBehaviour : MonoBehaviour
         {
             return;
         }
+        CancelInvoke("FinishMovement");
         IsWalking = true;
         IsDragging = true;
         mDestination = Destination;
@@ -250,16 +253,22 @@ public class EntityBehaviour : MonoBehaviour
             return;
         }
         PreviewSelected = true;
-        StopCoroutine("SetColor");
-        StartCoroutine(SetColor(spriteRenderer.color, Preview, 0.3f));
+        if (mColorRoutine != null)
+        {
+            StopCoroutine(mColorRoutine);
+        }
+        mColorRoutine = StartCoroutine(SetColor(spriteRenderer.color, Preview, 0.3f));
         fxManager.StartFX(FXENUM.SELECTION_ENTITY);
     }
 
     public void SetSelectionPreviewOff()
     {
         PreviewSelected = false;
-        StopCoroutine("SetColor");
-        StartCoroutine(SetColor(spriteRenderer.color, Color.white, 0.3f));
+        if (mColorRoutine != null)
+        {
+            StopCoroutine(mColorRoutine);
+        }
+        mColorRoutine = StartCoroutine(SetColor(spriteRenderer.color, Color.white, 0.3f));
         fxManager.StopFX(FXENUM.SELECTION_ENTITY);
     }
 

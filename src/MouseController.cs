@@ -133,7 +133,7 @@ public class MouseController: MonoBehaviour
                     if (!LeftClick && !LeftClickHeld)
                     {
                         SelectingState = SelectingState.RAYCASTING;
-                        CircleRadius = ElapsedTimeCircle / TimeAnimation * CircleRange * 0.5f;
+                        CircleRadius = Mathf.Clamp01(ElapsedTimeCircle / TimeAnimation) * CircleRange * 0.5f;
                         CircleSprite.gameObject.SetActive(false);
                         MousePositionForFinalRayCast = Input.mousePosition;
                     }
@@ -244,13 +244,13 @@ public class MouseController: MonoBehaviour
     {
         RaycastHit2D[] hits = PerformRayCast();          
         SelectingState = SelectingState.DRAGGING;
+        SetPreviewOff();
+        EntitiesCarried.Clear();
         if (hits.Length == 0 )
         {
             SelectingState = SelectingState.INITIAL;
             return;
         }
-        SetPreviewOff();
-        EntitiesCarried.Clear();
         foreach (RaycastHit2D hit in hits)
         {
             if (hit.collider.CompareTag("EntityOnClick"))

@@ -59,6 +59,12 @@ public class JobTests
             Assert.Equal(i < 3, Penguin(i).transform.position.y > 1);
         }
         Assert.False(MouseController.GetInstance().GetComponent<AudioSource>().isPlaying);
+        // Held past the animation, the circle picks no farther than its full size.
+        Do("down", "up", "move -4.8 -3", "down", "wait 1.5", "up", "move -4.8 -6", "wait 0.5");
+        for (int i = 0; i < 6; i++)
+        {
+            Assert.Equal(i < 3, Penguin(i).transform.position.y > 1);
+        }
     }
 
     [Fact]

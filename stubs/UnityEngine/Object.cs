@@ -157,10 +157,10 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Run(routines, routine);
         public void StopCoroutine(Coroutine routine) => routines.Remove(routine);
-        public void StopCoroutine(string methodName) => routines.RemoveAll(c => c.routine.GetType().Name.StartsWith("<" + methodName + ">"));
         public void StopAllCoroutines() => routines.Clear();
-        public void Invoke(string methodName, float time) => Run(invokes, Invoking(methodName, time, 0));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Run(invokes, Invoking(methodName, time, repeatRate));
+        public void Invoke(string methodName, float time) => Run(invokes, Invoking(methodName, time, 0)).name = methodName;
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => Run(invokes, Invoking(methodName, time, repeatRate)).name = methodName;
+        public void CancelInvoke(string methodName) => invokes.RemoveAll(c => c.name == methodName);
 
         IEnumerator Invoking(string methodName, float time, float repeatRate)
         {
@@ -189,6 +189,7 @@ namespace UnityEngine
     public class Coroutine
     {
         internal IEnumerator routine;
+        internal string name;
         float due;
         int frame;
 
