@@ -46,9 +46,9 @@ public class BarrelBehavior : MonoBehaviour
 		if (this.elapsedTime >= this.TimeOneWay)
 		{
 			this.elapsedTime = 0f;
-			Vector2 vector = this.StartPos;
+			Vector2 previousStart = this.StartPos;
 			this.StartPos = this.EndPos;
-			this.EndPos = vector;
+			this.EndPos = previousStart;
 			base.transform.position = this.StartPos;
 			return;
 		}
@@ -61,11 +61,11 @@ public class BarrelBehavior : MonoBehaviour
 	{
 		if (collision.collider.tag == "EntityOnClick")
 		{
-			EntityBehaviour component = collision.gameObject.GetComponent<EntityBehaviour>();
-			component.Die(false);
+			EntityBehaviour entity = collision.gameObject.GetComponent<EntityBehaviour>();
+			entity.Die(false);
 			// The creature dies first. This check only decides whether its death also ends the
 			// round.
-			if (ObjectBehaviour.GetInstance().HolderEntity == component.ConnexionBehaviour)
+			if (ObjectBehaviour.GetInstance().HolderEntity == entity.ConnexionBehaviour)
 			{
 				ObjectBehaviour.GetInstance().Die();
 				GameManagerBehaviour.GetInstance().GameOver();

@@ -44,8 +44,8 @@ public class ConnexionBehaviour : MonoBehaviour
             return null;
         }
 
-        Neighbours = Neighbours.OrderBy(Neighbours => Neighbours.LastTimeHadObject).ToList();
-        Neighbours = Neighbours.Where(Neighbours => !Neighbours.Entity.Dead).ToList();
+        Neighbours = Neighbours.OrderBy(neighbour => neighbour.LastTimeHadObject).ToList();
+        Neighbours = Neighbours.Where(neighbour => !neighbour.Entity.Dead).ToList();
         if (Neighbours.Count == 0)
         {
 

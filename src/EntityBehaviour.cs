@@ -25,7 +25,7 @@ public class EntityBehaviour : MonoBehaviour
     public bool Dead { get; private set; }
 
     private Rigidbody2D mRigidBody;
-    private CircleCollider2D mCollision;
+    private CircleCollider2D mCollider;
 
     private FXManager fxManager;
 
@@ -47,7 +47,7 @@ public class EntityBehaviour : MonoBehaviour
         Dead = false;
         mRigidBody = GetComponent<Rigidbody2D>();
         fxManager = GetComponent<FXManager>();
-        mCollision = GetComponent<CircleCollider2D>();
+        mCollider = GetComponent<CircleCollider2D>();
         mAudioSource = GetComponent<AudioSource>();
     }
 
@@ -70,7 +70,7 @@ public class EntityBehaviour : MonoBehaviour
         MouseController.GetInstance().EntityDied(this);
         GameManagerBehaviour.GetInstance().EntityDied(ConnexionBehaviour);
         fxManager.StartFX(FXENUM.DEATH_ENTITY);
-        mCollision.enabled = false;
+        mCollider.enabled = false;
         StopAllCoroutines();
         Destroy(gameObject, 3);
     }

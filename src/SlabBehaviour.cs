@@ -35,19 +35,19 @@ public class SlabBehaviour : ActivableBehaviour
 		{
 			// Example: with a threshold of 10, the slab is on with 10 or more creatures; at 9 it
 			// is off.
-			bool flag = this.NumberEntityToActivate <= this.EntityOnTheSlab.Count;
+			bool enoughEntities = this.NumberEntityToActivate <= this.EntityOnTheSlab.Count;
 			this.infoCounterPinguin.text = this.EntityOnTheSlab.Count.ToString();
 			// Activate or Desactivate runs only when the state changes, so effects and the linked
 			// items fire once per change.
-			if (flag != this.Active && flag)
+			if (enoughEntities != this.Active && enoughEntities)
 			{
 				this.Activate();
 			}
-			else if (flag != this.Active && !flag)
+			else if (enoughEntities != this.Active && !enoughEntities)
 			{
 				this.Desactivate();
 			}
-			this.Active = flag;
+			this.Active = enoughEntities;
 			yield return delay;
 		}
 	}

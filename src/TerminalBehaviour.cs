@@ -97,13 +97,13 @@ public class TerminalBehaviour : ActivableBehaviour
 			}
 			// Applying both the old set and the new set covers creatures that dropped out as well
 			// as creatures still in the chain. A connexion found in both sets is applied twice.
-			foreach (ConnexionBehaviour connexionBehaviour2 in this.PreviousVisited)
+			foreach (ConnexionBehaviour connexionBehaviour in this.PreviousVisited)
 			{
-				connexionBehaviour2.ApplyElectrocutedState();
+				connexionBehaviour.ApplyElectrocutedState();
 			}
-			foreach (ConnexionBehaviour connexionBehaviour3 in this.Visited)
+			foreach (ConnexionBehaviour connexionBehaviour in this.Visited)
 			{
-				connexionBehaviour3.ApplyElectrocutedState();
+				connexionBehaviour.ApplyElectrocutedState();
 			}
 			this.PreviousVisited.Clear();
 			yield return delay;
