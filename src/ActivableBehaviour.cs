@@ -13,15 +13,13 @@ public abstract class ActivableBehaviour : MonoBehaviour
 
 	protected void ToggleItem()
 	{
-		GameObject[] objectWhenActive = this.ObjectWhenActive;
-		for (int i = 0; i < objectWhenActive.Length; i++)
+		foreach (GameObject item in this.ObjectWhenActive)
 		{
-			objectWhenActive[i].SetActive(this.Active);
+			item.SetActive(this.Active);
 		}
-		GameObject[] objectWhenDisable = this.ObjectWhenDisable;
-		for (int i = 0; i < objectWhenDisable.Length; i++)
+		foreach (GameObject item in this.ObjectWhenDisable)
 		{
-			objectWhenDisable[i].SetActive(!this.Active);
+			item.SetActive(!this.Active);
 		}
 	}
 

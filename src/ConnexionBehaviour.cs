@@ -67,7 +67,7 @@ public class ConnexionBehaviour : MonoBehaviour
     public void ApplyElectrocutedState()
     {
         if(ElectrocutedStateApplied ==true)
-        return;;
+        return;
 
         ElectrocutedStateApplied = true;
         IsElectrocuted = NextStateElectrocuted;

@@ -88,7 +88,7 @@ public class TerminalBehaviour : ActivableBehaviour
 			}
 			// The old set is kept so that creatures that left the chain still get their cleared
 			// state applied below.
-			this.PreviousVisited = this.Visited.ToList<ConnexionBehaviour>();
+			this.PreviousVisited = this.Visited.ToList();
 			this.Visited.Clear();
 			if (this.BIsPresent(this.Neighbours))
 			{
