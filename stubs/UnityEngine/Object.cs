@@ -147,13 +147,12 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
+        internal bool running => enabled && gameObject.activeInHierarchy && !destroyed;
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal List<Coroutine> routines = new List<Coroutine>(), invokes = new List<Coroutine>();
-
-        internal bool running => enabled && gameObject.activeInHierarchy && !destroyed;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Run(routines, routine);
         public void StopCoroutine(Coroutine routine) => routines.Remove(routine);

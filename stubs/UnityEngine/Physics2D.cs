@@ -12,7 +12,6 @@ namespace UnityEngine
         public bool isTrigger;
         internal abstract Vector2 half { get; }
         internal abstract float radius2D { get; }
-        internal bool live => enabled && gameObject.activeInHierarchy && !destroyed;
 
         // Signed distance from this shape to a box of that half size rounded by that radius (below
         // zero they overlap), and the way from this one to the other.
@@ -80,7 +79,7 @@ namespace UnityEngine
             Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && c.Gap(origin, default, radius, out _) < 0)
                 .Select(c => new RaycastHit2D { collider = c }).ToArray();
 
-        static List<Collider2D> Colliders() => Engine.All<Collider2D>().Where(c => c.live).ToList();
+        static List<Collider2D> Colliders() => Engine.All<Collider2D>().Where(c => c.running).ToList();
 
         internal static void Simulate()
         {
